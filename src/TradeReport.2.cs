@@ -12,11 +12,8 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Layout;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 using DevExpress.XtraCharts;
-using DevExpress.XtraPrinting;
 
 namespace AIMS.Query
 {

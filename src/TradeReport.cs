@@ -11,7 +11,6 @@ using DevExpress.XtraCharts;
 
 using AIMS.Public.Common;
 using AIMS.Public.Data;
-using AIMS.Public.Rpt;
 using AIMS.Public.Forms;
 
 namespace AIMS.Query
