@@ -110,6 +110,9 @@ namespace Tests
 				.Select(f => f.Name).Where(n => n.StartsWith("gc") || n.StartsWith("cc")).ToArray();
 			Assert.Equal(19, panels.Length);
 			Assert.All(panels, name => Assert.NotEmpty(Table(name).Rows));
+			Assert.All(panels, name => Assert.Same(form, Field<Control>(name).FindForm()));
+			Assert.All(panels.Where(n => n.StartsWith("gc")), name => Assert.All(Field<GridControl>(name).MainView.Columns,
+				column => Assert.True(Table(name).Columns.Contains(column.FieldName), name + " " + column.FieldName)));
 		}
 
 		[Fact]
@@ -181,7 +184,7 @@ namespace Tests
 		{
 			Open();
 			bool sameYear = Other.Year == Today.Year;
-			Assert.Equal(new object[] { sameYear ? 40m : 85m, 85m }.Skip(sameYear ? 0 : 1), Col("ccSell", "amt"));
+			Assert.Equal(new object[] { sameYear ? 40m : 85m, 85m }.Skip(sameYear ? 0 : 1), Table("ccSell").Select("", "date").Select(row => row["amt"]));
 			Raise("btnSMonth", "OnClick");
 			Assert.Equal(Other.Month == Today.Month ? 125m : 85m, Table("ccSell").Select("date = #" + new DateTime(Today.Year, Today.Month, 1).ToString("MM/dd/yyyy") + "#").Single()["amt"]);
 			Raise("btnSYear", "OnClick");

@@ -26,8 +26,8 @@ namespace AIMS.Public.Forms
 				marks += (i == 0 ? "@p" : ",@p") + (i + 1);
 			}
 			string sql = "select bltname from billtype where bltcode = @p0;"
-				+ "select stibill,gdiname,stinum,sticost,stiamt from stockitem left join goodsinfo on stigoods = gdicode where stibill in (" + marks + ") order by stibill;"
-				+ "select mnibill,sbiname,mnidebit,mnicredit from moneyitem left join subjectinfo on mnisubject = sbicode where mnibill in (" + marks + ") order by mnibill";
+				+ "select stibill,gdiname,stinum,sticost,stiamt from stockitem left join goodsinfo on stigoods = gdicode where stibill in (" + marks + ") order by stibill,stigoods;"
+				+ "select mnibill,sbiname,mnidebit,mnicredit from moneyitem left join subjectinfo on mnisubject = sbicode where mnibill in (" + marks + ") order by mnibill,mnisubject";
 			DataSet ds = null;
 			Result r = SQL.SQLQuery(sql, ref ds, values);
 			if (!r.Ret)

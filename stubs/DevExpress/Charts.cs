@@ -112,7 +112,9 @@ namespace DevExpress.XtraCharts
 				List<string> arguments = new List<string>();
 				List<double> values = new List<double>();
 				double total = 0;
-				foreach (DataRow row in table.Rows)
+				// Dates lie on a time axis, so in order of date; other arguments in the order of the rows.
+				bool dates = table.Columns[series.ArgumentDataMember].DataType == typeof(DateTime);
+				foreach (DataRow row in table.Select("", dates ? series.ArgumentDataMember : ""))
 				{
 					object value = row[series.ValueDataMembersSerializable];
 					if (value != DBNull.Value)
