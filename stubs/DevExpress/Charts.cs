@@ -41,8 +41,8 @@ namespace DevExpress.XtraCharts
 			View = view;
 		}
 
-		public string Name { get; }
-		public ViewType View { get; }
+		internal string Name { get; }
+		internal ViewType View { get; }
 		public string ArgumentDataMember { get; set; }
 		public string ValueDataMembersSerializable { get; set; }
 		public PointOptions PointOptions { get; } = new PointOptions();
