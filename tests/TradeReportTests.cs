@@ -262,14 +262,18 @@ namespace Tests
 			try
 			{
 				Field<Control>("edtWellRate").Text = "20";
+				GridControl sales = Field<GridControl>("gcGoodsSend");
+				sales.CurrentCell = sales.Rows[0].Cells[0];
+				Raise("gcGoodsSend", "OnDoubleClick");
 			}
 			finally
 			{
 				Exec("alter table goodsinfo_gone rename to goodsinfo");
 			}
-			Assert.Equal(new[] { "错误" }, errors);
+			Assert.Equal(new[] { "错误", "错误" }, errors);
 			Assert.Same(before, Table("gcSellWell"));
 			Assert.Single(before.Rows);
+			Assert.Same(form, Application.OpenForms.Cast<Form>().Single());
 		}
 
 		[Fact]
