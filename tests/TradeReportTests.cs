@@ -207,10 +207,11 @@ namespace Tests
 			Assert.Equal(new object[] { 85m }, Col("ccEmpl", "amt"));
 			Raise("btnEmpl", "OnClick");
 			Assert.Equal(new object[] { 60m, 25m }, Col("ccEmpl", "amt"));
+			NumericOptions labels = Field<ChartControl>("ccEmpl").Series["金额"].PointOptions.ValueNumericOptions;
 			Raise("btnPercent", "OnClick");
-			Assert.Equal(NumericFormat.Percent, Field<ChartControl>("ccEmpl").Series["金额"].PointOptions.ValueNumericOptions.Format);
+			Assert.Equal(NumericFormat.Percent, labels.Format);
 			Raise("btnNumber", "OnClick");
-			Assert.Equal(NumericFormat.Number, Field<ChartControl>("ccEmpl").Series["金额"].PointOptions.ValueNumericOptions.Format);
+			Assert.Equal(NumericFormat.Number, labels.Format);
 		}
 
 		[Fact]

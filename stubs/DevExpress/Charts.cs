@@ -103,9 +103,13 @@ namespace DevExpress.XtraCharts
 		{
 			base.OnPaint(e);
 			DataTable table = dataSource as DataTable;
+			if (table == null)
+			{
+				return;
+			}
 			foreach (Series series in Series)
 			{
-				if (table == null || series.ValueDataMembersSerializable == null)
+				if (series.ValueDataMembersSerializable == null)
 				{
 					continue;
 				}
@@ -119,9 +123,10 @@ namespace DevExpress.XtraCharts
 					object value = row[series.ValueDataMembersSerializable];
 					if (value != DBNull.Value)
 					{
+						double amount = Convert.ToDouble(value);
 						arguments.Add(Argument(row[series.ArgumentDataMember]));
-						values.Add(Convert.ToDouble(value));
-						total += Math.Abs(Convert.ToDouble(value));
+						values.Add(amount);
+						total += Math.Abs(amount);
 					}
 				}
 				bool percent = series.PointOptions.ValueNumericOptions.Format == NumericFormat.Percent;
