@@ -101,6 +101,18 @@ namespace Tests
 			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field<Control>(name), new object[] { EventArgs.Empty });
 		}
 
+		/// <summary>
+		/// Clicks a chart's 百分比 button, then its 金额 button, and checks how its points are labelled after each.
+		/// </summary>
+		void LabelButtons(string chart, string percent, string number)
+		{
+			NumericOptions labels = Field<ChartControl>(chart).Series["金额"].PointOptions.ValueNumericOptions;
+			Raise(percent, "OnClick");
+			Assert.Equal(NumericFormat.Percent, labels.Format);
+			Raise(number, "OnClick");
+			Assert.Equal(NumericFormat.Number, labels.Format);
+		}
+
 		[Fact]
 		public void StartFillsEveryPanel()
 		{
@@ -164,11 +176,7 @@ namespace Tests
 			Open();
 			Assert.Equal(10, Table("ccGoods").Rows.Count);
 			Assert.Equal(3m, Table("ccGoods").Select("name = '其他'").Single()["amt"]);
-			NumericOptions labels = Field<ChartControl>("ccGoods").Series["金额"].PointOptions.ValueNumericOptions;
-			Raise("btnGPercent", "OnClick");
-			Assert.Equal(NumericFormat.Percent, labels.Format);
-			Raise("btnGNumber", "OnClick");
-			Assert.Equal(NumericFormat.Number, labels.Format);
+			LabelButtons("ccGoods", "btnGPercent", "btnGNumber");
 		}
 
 		[Fact]
@@ -207,11 +215,7 @@ namespace Tests
 			Assert.Equal(new object[] { 85m }, Col("ccEmpl", "amt"));
 			Raise("btnEmpl", "OnClick");
 			Assert.Equal(new object[] { 60m, 25m }, Col("ccEmpl", "amt"));
-			NumericOptions labels = Field<ChartControl>("ccEmpl").Series["金额"].PointOptions.ValueNumericOptions;
-			Raise("btnPercent", "OnClick");
-			Assert.Equal(NumericFormat.Percent, labels.Format);
-			Raise("btnNumber", "OnClick");
-			Assert.Equal(NumericFormat.Number, labels.Format);
+			LabelButtons("ccEmpl", "btnPercent", "btnNumber");
 		}
 
 		[Fact]
